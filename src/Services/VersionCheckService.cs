@@ -1,0 +1,85 @@
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+using System;
+using System.Diagnostics;
+using Smart_Tool_Updata.Models;
+
+namespace Smart_Tool_Updata.Services
+{
+    public class VersionCheckService
+    {
+        private readonly HttpClient _httpClient;
+        
+        /// <summary>
+        /// Gitee raw地址，用于获取最新版本信息
+        /// </summary>
+        private const string VERSION_URL = "https://gitee.com/dalvoria/smart-tool/raw/master/violet.json";
+
+        /// <summary>
+        /// 当前应用程序版本
+        /// </summary>
+        private const string CURRENT_VERSION = "3.2.0";
+
+        /// <summary>
+        /// 构造函数，初始化HttpClient
+        /// </summary>
+        public VersionCheckService()
+        {
+            _httpClient = new HttpClient();
+            _httpClient.Timeout = TimeSpan.FromSeconds(10);
+        }
+
+        /// <summary>
+        /// 获取最新版本信息
+        /// </summary>
+        public async Task<VersionInfo> GetLatestVersionAsync()
+        {
+            try
+            {
+                var response = await _httpClient.GetStringAsync(VERSION_URL);
+                var versionInfo = JsonSerializer.Deserialize<VersionInfo>(response, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                
+                // 清理下载URL中的反引号和空格
+                if (versionInfo != null && !string.IsNullOrEmpty(versionInfo.DownloadUrl))
+                {
+                    versionInfo.DownloadUrl = versionInfo.DownloadUrl.Trim().Trim('`').Trim();
+                }
+                
+                return versionInfo;
+            }
+            catch (Exception ex)
+            {
+                Debug.WriteLine($"获取版本信息失败: {ex.Message}");
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 检查是否有新版本可用
+        /// </summary>
+        public bool IsUpdateAvailable(VersionInfo latestVersion)
+        {
+            if (latestVersion == null || string.IsNullOrEmpty(latestVersion.Version))
+                return false;
+
+            return !string.Equals(latestVersion.Version, CURRENT_VERSION, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 获取当前版本号
+        /// </summary>
+        public string GetCurrentVersion()
+        {
+            return CURRENT_VERSION;
+        }
+
+        /// <summary>
+        /// 释放资源
+        /// </summary>
+        public void Dispose()
+        {
+            _httpClient?.Dispose();
+        }
+    }
+}
