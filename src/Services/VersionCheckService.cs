@@ -37,7 +37,8 @@ namespace Smart_Tool_Updata.Services
         {
             try
             {
-                var response = await _httpClient.GetStringAsync(VERSION_URL);
+                // 环境变量 VERSION_URL 已设置时，从该地址获取
+                var response = await _httpClient.GetStringAsync(Environment.GetEnvironmentVariable("VERSION_URL") ?? VERSION_URL);
                 var versionInfo = JsonSerializer.Deserialize<VersionInfo>(response, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                 
                 // 清理下载URL中的反引号和空格
