@@ -12,7 +12,7 @@ namespace Smart_Tool_Updata.Tests
     public class VersionCheckServiceTests
     {
         [Fact]
-        public void IsUpdateAvailable_OnlyForAnotherVersion()
+        public void IsUpdateAvailable_OnlyForNewerVersion()
         {
             var service = new VersionCheckService();
             var current = service.GetCurrentVersion();

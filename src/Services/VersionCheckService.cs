@@ -64,7 +64,12 @@ namespace Smart_Tool_Updata.Services
             if (latestVersion == null || string.IsNullOrEmpty(latestVersion.Version))
                 return false;
 
-            return !string.Equals(latestVersion.Version, CURRENT_VERSION, StringComparison.OrdinalIgnoreCase);
+            // 按版本号比较，允许 v 前缀，缺省的版本段按 0 计；无法解析的版本不算新版本
+            if (!Version.TryParse(latestVersion.Version.Trim().TrimStart('v', 'V'), out var latest))
+                return false;
+
+            static Version Normalize(Version v) => new Version(v.Major, v.Minor, Math.Max(v.Build, 0), Math.Max(v.Revision, 0));
+            return Normalize(latest) > Normalize(Version.Parse(CURRENT_VERSION));
         }
 
         /// <summary>
