@@ -33,6 +33,13 @@ namespace Smart_Tool_Updata
             VersionText.Text = $"v{_updateInfo.Version}";
             ReleaseNotesList.ItemsSource = _updateInfo.ReleaseNotes;
 
+            // 强制更新时不提供稍后更新和关闭
+            if (_updateInfo.Mandatory)
+            {
+                RemindLaterButton.Visibility = Visibility.Collapsed;
+                CloseButton.Visibility = Visibility.Collapsed;
+            }
+
             // 添加进入动画效果
             AnimateWindow();
         }
